@@ -21,7 +21,7 @@ namespace Excel
         public void LoadSheetLayout(ExcelWorksheet worksheet, SheetLayoutModel sheetLayoutModel)
         {
             if (sheetLayoutModel.SheetModelObj != null)
-                worksheet.Cells[sheetLayoutModel.HeaderStartIndex].LoadFromCollection(sheetLayoutModel.SheetModelObj, true);
+                worksheet.Cells[sheetLayoutModel.HeaderStartIndex].LoadFromCollection((dynamic)sheetLayoutModel.SheetModelObj, true);
 
             worksheet.Cells.AutoFitColumns(0);
             worksheet.HeaderFooter.OddFooter.RightAlignedText =

@@ -171,6 +171,7 @@ namespace Excel
 
         public void EnforceHideColumns(ref ExcelWorksheet worksheet, ref ExcelPackage package)
         {
+            if (Layout.HiddenCols != null)
             foreach (var hiddenColumn in Layout.HiddenCols)
             {
                 HideColumn(ref worksheet, hiddenColumn);

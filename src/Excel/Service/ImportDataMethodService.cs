@@ -199,7 +199,7 @@ namespace Excel.Service
                     foreach (var kv in extractorIndexes)
                     {
                         int columnIndex = kv.Value;
-                        var cell = row.Elements<Cell>().ElementAtOrDefault(columnIndex);
+                        var cell = GetCellByColumnIndex(row, columnIndex);
                         string value = GetCellValue(doc, cell);
                         rowData[kv.Key] = value; // Key uses property name for mapping later
                     }

@@ -1,0 +1,7 @@
+namespace HMIS.Core.Log.Enums
+{
+    public enum LogLevel
+    {
+        Debug
+    }
+}
