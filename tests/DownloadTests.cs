@@ -20,6 +20,12 @@ namespace Excel.Tests
         public string Errors { get; set; }
     }
 
+    public class VisitNote
+    {
+        public string Name { get; set; }
+        public string Errors { get; set; }
+    }
+
     public class DownloadTests
     {
         private static readonly List<PatientRow> Rows = new List<PatientRow>
@@ -82,29 +88,45 @@ namespace Excel.Tests
             CreateWorkSheetLayout layout = (ref ExcelPackage package, ref ExcelWorksheet worksheet, int timeOut) =>
                 worksheet.Cells["A1"].Value = "Time-out " + timeOut;
 
-            var response = new ExcelFile("Custom.xlsx", "Custom", 30, false).DownLoad(layout);
+            var response = new ExcelFile("Custom.xlsx", "Custom", 30, true).DownLoad(layout);
 
-            Assert.Equal("Time-out 30", Sheets.Read(await response.Content.ReadAsByteArrayAsync(), "Custom").Cells["A1"].Text);
+            var sheet = Sheets.Read(await response.Content.ReadAsByteArrayAsync(), "Custom");
+            Assert.Equal("Time-out 30", sheet.Cells["A1"].Text);
+            Assert.True(sheet.Protection.IsProtected);
         }
 
         [Fact]
-        public void DownLoad_LogsCallbackFailureAndStillAnswers()
+        public void DownLoad_LogsLayoutFailureAndThrows()
         {
             var log = new StringWriter();
             var listener = new TextWriterTraceListener(log);
             Trace.Listeners.Add(listener);
             try
             {
-                var response = new ExcelFile("Custom.xlsx", "Custom", 30, false)
-                    .DownLoad((ref ExcelPackage package, ref ExcelWorksheet worksheet, int timeOut) => throw new InvalidOperationException("layout failed"));
-
-                Assert.Equal("Custom.xlsx", response.Content.Headers.ContentDisposition.FileName);
+                Assert.Throws<InvalidOperationException>(() => new ExcelFile("Custom.xlsx", "Custom", 30, false)
+                    .DownLoad((ref ExcelPackage package, ref ExcelWorksheet worksheet, int timeOut) => throw new InvalidOperationException("layout failed")));
+                Assert.Throws<NullReferenceException>(() => new ExcelFile(null, "Patients.xlsx", "Patients").DownLoad());
             }
             finally
             {
                 Trace.Listeners.Remove(listener);
             }
             Assert.Contains("layout failed", log.ToString());
+        }
+
+        [Fact]
+        public async Task DownLoad_StylesErrorRowsPastBlankRows()
+        {
+            var rows = new List<VisitNote> { new VisitNote { Name = "Sara", Errors = "Name too short" }, new VisitNote(), new VisitNote { Name = "Omar", Errors = "Age missing" } };
+            var layout = new Layout(10, 1, "A", "B", 2, 20, true, rows)
+            {
+                ExcelErrorDetails = new ExcelErrorDetails { CheckColumnName = "B", CheckColumnNumber = 2, ToColumnName = "B", ToColumnNumber = 2 },
+            };
+
+            var sheet = Sheets.Read(await new ExcelFile(layout, "Patients.xlsx", "Patients").DownLoad().Content.ReadAsByteArrayAsync(), "Patients");
+
+            Assert.Equal("FFFFFF00", sheet.Cells["A4"].Style.Fill.BackgroundColor.Rgb);
+            Assert.Equal("Age missing\n", Assert.Single(sheet.Cells["B4"].RichText).Text);
         }
     }
 }

@@ -3,8 +3,10 @@ using OfficeOpenXml;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 using static Excel.Service.ImportDataMethodService;
@@ -137,6 +139,30 @@ namespace Excel.Tests
             Assert.Equal(new Dictionary<int, string> { [4] = "Invalid data entered in column: Age" }, rows.IncorectedRecordWithError);
         }
 
+        [Fact]
+        public void GetTheDataAfterValidation_FindsHeadersPastTheMappedCount()
+        {
+            var headers = new object[] { "Notes" }.Concat(Headers).ToArray();
+            var row = new object[] { "first visit" }.Concat(Row(email: "sara@example")).ToArray();
+
+            var errors = GetTheDataAfterValidation<Visit>(Sheets.Write(headers, row), Mapping).RowNumberAndColumnName.IncorectedRecordWithError;
+            var extendedErrors = GetTheDataAfterValidationExtended<Visit>(Sheets.Write(Qualifier, headers, row), Mapping).RowNumberAndColumnName.IncorectedRecordWithError;
+
+            Assert.Equal("Invalid data entered in column: Email", errors[2]);
+            Assert.Equal("Invalid data entered in column: Email", extendedErrors[3]);
+        }
+
+        [Fact]
+        public void GetTheDataAfterValidation_ThrowsWhenMappingNamesNoProperty()
+        {
+            var headers = Headers.Concat(new object[] { "Phone" }).ToArray();
+            var row = Row().Concat(new object[] { "555" }).ToArray();
+            var mapping = new Dictionary<string, string>(Mapping) { ["Phone"] = "Phone" };
+
+            Assert.Throws<KeyNotFoundException>(() => GetTheDataAfterValidation<Visit>(Sheets.Write(headers, row), mapping));
+            Assert.Throws<KeyNotFoundException>(() => GetTheDataAfterValidationExtended<Visit>(Sheets.Write(Qualifier, headers, row), mapping));
+        }
+
         private static readonly object[] LookupHeaders = { "Billing Group", "Product Code", "Physician" };
         private static readonly Dictionary<string, string> LookupMapping = new Dictionary<string, string>
         {
@@ -156,6 +182,8 @@ namespace Excel.Tests
             var errors = CheckServiceLookups(new object[] { "Lab", "P1", "D01" }, new object[] { "Xray", "P1", "D01" });
 
             Assert.Equal(new Dictionary<int, string> { [4] = "There is no Billing Group with name: Xray" }, errors);
+            Assert.Throws<ArgumentOutOfRangeException>(() =>
+                CheckTheSimpleDataExistance(new ServicePriceLIstTemplateDropDownData(), new List<int> { 2 }, Sheets.Write(LookupHeaders), LookupMapping));
         }
 
         [Theory]
@@ -180,6 +208,7 @@ namespace Excel.Tests
             var errors = CheckTheSimpleDataExistance(qualifiers, new List<int> { 2, 3 }, path, mapping);
 
             Assert.Equal(new Dictionary<int, string> { [3] = "There is no Sales UOM with name: Each" }, errors);
+            Assert.Throws<Exception>(() => CheckTheSimpleDataExistance(qualifiers, new List<int> { 2 }, Sheets.Write(), mapping));
         }
 
         [Fact]
@@ -188,7 +217,17 @@ namespace Excel.Tests
             var path = Sheets.Write(Headers, Row(), Row("Omar", fee: "1.23456"));
 
             var data = GetTheListOfRequiredDataFromTheFile(path, Mapping, new List<int> { 3 });
-            var visit = Assert.Single(GetTheListOfMappableDataType<Visit>(data));
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Visit visit;
+            try
+            {
+                visit = Assert.Single(GetTheListOfMappableDataType<Visit>(data));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             Assert.Equal(("Omar", 34, 1.235m, (DateTime?)new DateTime(2024, 1, 31), 3), (visit.Name, visit.Age, visit.Fee, visit.Date, visit.RowNumber));
         }

@@ -3,6 +3,7 @@ using Excel.Models;
 using Excel.Models.Upload;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Web;
@@ -43,15 +44,20 @@ namespace Excel.Tests
             Assert.Equal("Name is required;", Assert.Single(output.ValidationExceptions).Message);
         }
 
+        // rows: the data rows under the header; 0 writes a sheet with no cells, -1 sends no workbook
+        // (nothing, or for .xls the signature of a legacy binary file).
         [Theory]
         [InlineData("Patients.txt", 2, 10, UploadResult.WrongFile)]
+        [InlineData("Patients.xls", -1, 10, UploadResult.WrongFile)]
+        [InlineData("Patients.xlsx", -1, 10, UploadResult.EmptyExcel)]
         [InlineData("Patients.xlsx", 0, 10, UploadResult.EmptyExcel)]
         [InlineData("Patients.xlsx", 2, 1, UploadResult.ExceedMaxLength)]
-        [InlineData("Patients.xlsx", 2, 10, UploadResult.Success)]
+        [InlineData("Patients.xlsx", 1, 10, UploadResult.Success)]
         public void UploadFileService_ChecksFileAndRowCount(string name, int rows, int maxAllowedLength, UploadResult expected)
         {
-            var bytes = rows == 0 ? new byte[0]
-                : File.ReadAllBytes(Sheets.Write(new object[] { "Name", "Gender", "GenderId" }, new object[] { "Sara", "Female", 2 }, new object[] { "Omar", "Male", 1 }));
+            var legacy = new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
+            var bytes = rows < 0 ? (name.EndsWith(".xls") ? legacy : new byte[0])
+                : File.ReadAllBytes(Sheets.Write(new[] { new object[] { "Name", "Gender", "GenderId" }, new object[] { "Sara", "Female", 2 }, new object[] { "Omar", "Male", 1 } }.Take(rows == 0 ? 0 : rows + 1).ToArray()));
 
             Assert.Equal(expected, Upload(maxAllowedLength).UploadFileService(Posted(name, bytes)).Result);
         }

@@ -48,7 +48,7 @@ namespace Excel
             validationDropDown.ShowInputMessage = true;
             validationDropDown.AllowBlank = false;
             string vlookup =
-                   "=" + loadDrpDownDataModel.objectName + "!$" + loadDrpDownDataModel.ColumnName + "$1:$" + loadDrpDownDataModel.ColumnName + "$" + (loadDrpDownDataModel.data.Count + 1);
+                   "=" + loadDrpDownDataModel.objectName + "!$" + loadDrpDownDataModel.ColumnName + "$2:$" + loadDrpDownDataModel.ColumnName + "$" + (loadDrpDownDataModel.data.Count + 1);
             validationDropDown.Formula.ExcelFormula = vlookup;
         }
 
@@ -124,10 +124,10 @@ namespace Excel
 
             for (int cols = 0; cols < loadDrpDownDataModel.DataOfParent.Count && cols < loadDrpDownDataModel.DataOfChilds.Count; cols++)
             {
-                string defind_area = Cols[(cols + 1)] + "2";
+                string defind_area = ExcelCellAddress.GetColumnLetter(cols + 2) + "2";
                 if (loadDrpDownDataModel.DataOfChilds[cols].Count > 1)
                 {
-                    defind_area += ":" + Cols[(cols + 1)] + (2 + loadDrpDownDataModel.DataOfChilds[cols].Count - 1);
+                    defind_area += ":" + ExcelCellAddress.GetColumnLetter(cols + 2) + (2 + loadDrpDownDataModel.DataOfChilds[cols].Count - 1);
                 }
 
                 var pName = GetValidManagerName(loadDrpDownDataModel.DataOfParent[cols].Name);
@@ -174,7 +174,7 @@ End Sub
         {
             //Locking the first header [header names] row
             worksheet.Row(sheetStyleModel.HeaderRowNo).Style.Locked = true;
-            worksheet.View.FreezePanes(sheetStyleModel.HeaderRowNo + 1, sheetStyleModel.HeaderRowNo);
+            worksheet.View.FreezePanes(sheetStyleModel.HeaderRowNo + 1, 1);
             string RangeOfLockedHeaders = sheetStyleModel.FromCell + sheetStyleModel.HeaderRowNo + ":" + sheetStyleModel.ToCell + sheetStyleModel.HeaderRowNo;
             //Add a background color to the rows as the excel default:
             worksheet.Cells[RangeOfLockedHeaders].Style.Fill.PatternType = ExcelFillStyle.Solid;

@@ -51,7 +51,7 @@ namespace Excel
             try
             {
                 Stream stream = new MemoryStream();
-                worksheet.Protection.IsProtected = false;
+                worksheet.Protection.IsProtected = IsProtected;
                 package.Save();
                 stream = package.Stream;
                 excelOutput.Stream = stream;
@@ -60,6 +60,7 @@ namespace Excel
             catch (Exception ex)
             {
                 LogFactory<ExcelFile>.LogException(ex);
+                throw;
             }
             return excelOutput;
         }
@@ -87,6 +88,7 @@ namespace Excel
             catch (Exception ex)
             {
                 LogFactory<ExcelFile>.LogException(ex);
+                throw;
             }
             LogFactory<ExcelFile>.Log(HMIS.Core.Log.Enums.LogLevel.Debug, "End : Download File", HMIS.Core.Log.Enums.LogType.Api);
 
@@ -128,6 +130,7 @@ namespace Excel
             catch (Exception ex)
             {
                 LogFactory<ExcelFile>.LogException(ex);
+                throw;
             }
             LogFactory<ExcelFile>.Log(HMIS.Core.Log.Enums.LogLevel.Debug, "End : Download File", HMIS.Core.Log.Enums.LogType.Api);
 

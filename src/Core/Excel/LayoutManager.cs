@@ -152,13 +152,13 @@ namespace Excel
                  .Select((OfficeOpenXml.ExcelRangeBase cell) => new { Value = ((cell.Value) ?? string.Empty).ToString(), Row = cell.Start.Row })
                  .Where((c) => !string.IsNullOrEmpty(c.Value))
                  .Select(c => c.Row)
-                 .Distinct().Count();
+                 .DefaultIfEmpty(1).Max();
         }
 
         public void DownloadExcelDataErrors(ref ExcelWorksheet worksheet, ref ExcelPackage package)
         {          
             int lastNonEmptyRow = GetNumberRowsHasData(ref worksheet);
-            for (int i = 2; i <= lastNonEmptyRow + 1; i++)
+            for (int i = 2; i <= lastNonEmptyRow; i++)
             {
                 if (worksheet.Cells[i, Layout.ExcelErrorDetails.CheckColumnNumber].Value != null && !string.IsNullOrEmpty(worksheet.Cells[i, Layout.ExcelErrorDetails.CheckColumnNumber].Value.ToString()))
                 {

@@ -63,11 +63,11 @@ namespace Excel
                     return output;
                 }
             }
-            catch (DBConcurrencyException ex)
+            catch (Exception ex)
             {
 
                 LogFactory<UploadExcel<T>>.LogException(ex);
-                throw ex;
+                throw;
             }
         }
         #region Functions
@@ -93,7 +93,7 @@ namespace Excel
         private bool IsExcelFile(HttpPostedFile file)
         {
             var extension = Path.GetExtension(file.FileName);
-            return extension.ToLower() == ".xlsx" || extension.ToLower() == ".xls" || extension.ToLower() == ".xlsm";
+            return extension.ToLower() == ".xlsx" || extension.ToLower() == ".xlsm";
         }
         private ExcelWorksheet GetExcelPackage(HttpPostedFile excelFile)
         {
@@ -107,7 +107,7 @@ namespace Excel
         private bool IsEmptyExcel(ExcelWorksheet sheet)
         {
             var isEmpty = false;
-            if (sheet.Dimension.Rows < 3) isEmpty = true;
+            if (sheet.Dimension == null || sheet.Dimension.Rows < 2) isEmpty = true;
             return isEmpty;
         }
         private IEnumerable<int> GetFilledRows(ExcelWorksheet sheet)
@@ -124,7 +124,6 @@ namespace Excel
             UploadResultModel result = new UploadResultModel();
             result.Result = UploadResult.Success;
 
-            IEnumerable<int> filledRows = GetFilledRows(sheet);
             List<T> output = new List<T>();
 
             if (IsEmptyExcel(sheet))
@@ -132,6 +131,7 @@ namespace Excel
                 result.Result = UploadResult.EmptyExcel;
                 return result;
             }
+            IEnumerable<int> filledRows = GetFilledRows(sheet);
             if (filledRows.Count() > _MaxAllowedLength)
             {
                 result.Result = UploadResult.ExceedMaxLength;

@@ -210,6 +210,7 @@ namespace Excel.Service
             catch (Exception ex)
             {
                 Console.WriteLine("Error processing Excel file: " + ex.Message);
+                throw;
             }
 
             return result;
@@ -246,7 +247,7 @@ namespace Excel.Service
 
                 var headerRow = rows[1]; // header row (row 2)
                 var headerDict = new List<string>();
-                for (int i = 0; i < mapping.Count; i++)
+                for (int i = 0; i <= headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max(); i++)
                 {
                     var cell = GetCellByColumnIndex(headerRow, i);
                     string cellValue = GetCellValue(doc, cell)?.Trim();
@@ -356,6 +357,7 @@ namespace Excel.Service
             catch (Exception ex)
             {
                 Console.WriteLine("Error processing Excel file: " + ex);
+                throw;
             }
             returnedValue.RowNumberAndColumnName.TotalDataCount -= totalDataRemovedNumber;
             returnedValue.RowNumberAndColumnName.CorrectedRowsNumber = correctedRowNumber;
@@ -399,7 +401,7 @@ namespace Excel.Service
                 returnedValue.RowNumberAndColumnName.TotalDataCount = rows.Count - 1;
                 var headerRow = rows[0];
                 var headerDict = new List<string>();
-                for (int i = 0; i < mapping.Count; i++)
+                for (int i = 0; i <= headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max(); i++)
                 {
                     var cell = GetCellByColumnIndex(headerRow, i);
                     headerDict.Add(GetCellValue(doc, cell).Trim());
@@ -502,6 +504,7 @@ namespace Excel.Service
             catch (Exception ex)
             {
                 Console.WriteLine("Error processing Excel file: " + ex.ToString());
+                throw;
             }
             returnedValue.RowNumberAndColumnName.TotalDataCount -= totalDataRemovedNumber;
             returnedValue.RowNumberAndColumnName.CorrectedRowsNumber = correctedRowNumber;
@@ -720,6 +723,7 @@ namespace Excel.Service
             catch (Exception ex)
             {
                 Console.WriteLine("Error processing Excel file: " + ex.ToString());
+                throw;
             }
 
             return errors;
@@ -839,6 +843,7 @@ namespace Excel.Service
             catch (Exception ex)
             {
                 Console.WriteLine("Error processing Excel file: " + ex.ToString());
+                throw;
             }
 
             return errors;
@@ -1068,14 +1073,14 @@ namespace Excel.Service
                             {
                                 if (!string.IsNullOrWhiteSpace(cellValue))
                                 {
-                                    valueToSet = Math.Round(Convert.ToDecimal(cellValue),3);
+                                    valueToSet = Math.Round(Convert.ToDecimal(cellValue, CultureInfo.InvariantCulture),3);
                                 }
                             }
                             else if (prop.PropertyType == typeof(double) || prop.PropertyType == typeof(double?))
                             {
                                 if (!string.IsNullOrWhiteSpace(cellValue))
                                 {
-                                    valueToSet = Math.Round(Convert.ToDouble(cellValue), 3);
+                                    valueToSet = Math.Round(Convert.ToDouble(cellValue, CultureInfo.InvariantCulture), 3);
                                 }
                             }
                             else if (prop.PropertyType == typeof(float) || prop.PropertyType == typeof(float?))
