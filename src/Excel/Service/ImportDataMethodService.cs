@@ -247,7 +247,8 @@ namespace Excel.Service
 
                 var headerRow = rows[1]; // header row (row 2)
                 var headerDict = new List<string>();
-                for (int i = 0; i <= headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max(); i++)
+                int lastHeaderIndex = headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max();
+                for (int i = 0; i <= lastHeaderIndex; i++)
                 {
                     var cell = GetCellByColumnIndex(headerRow, i);
                     string cellValue = GetCellValue(doc, cell)?.Trim();
@@ -401,7 +402,8 @@ namespace Excel.Service
                 returnedValue.RowNumberAndColumnName.TotalDataCount = rows.Count - 1;
                 var headerRow = rows[0];
                 var headerDict = new List<string>();
-                for (int i = 0; i <= headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max(); i++)
+                int lastHeaderIndex = headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max();
+                for (int i = 0; i <= lastHeaderIndex; i++)
                 {
                     var cell = GetCellByColumnIndex(headerRow, i);
                     headerDict.Add(GetCellValue(doc, cell).Trim());
