@@ -37,9 +37,9 @@ namespace Excel
                HEADERS MUST IN THE MODEL OF THE LIST, DO NOT USE [DISPALY NAME]
                HEADERS SHOULD BE UNIQUE NAME WITH NO SPACES
             */
-            var Supervisor = loadDrpDownDataModel.package.Workbook.Worksheets.Add(loadDrpDownDataModel.objectName);
-            Supervisor.Cells["A1"].LoadFromCollection(loadDrpDownDataModel.data, true);
-            Supervisor.Hidden = eWorkSheetHidden.Hidden;
+            var listSheet = loadDrpDownDataModel.package.Workbook.Worksheets.Add(loadDrpDownDataModel.objectName);
+            listSheet.Cells["A1"].LoadFromCollection(loadDrpDownDataModel.data, true);
+            listSheet.Hidden = eWorkSheetHidden.Hidden;
             var validationDropDown = loadDrpDownDataModel.worksheet.DataValidations.AddListValidation(loadDrpDownDataModel.CellPosition);
             validationDropDown.ShowErrorMessage = true;
             validationDropDown.ErrorStyle = OfficeOpenXml.DataValidation.ExcelDataValidationWarningStyle.stop;
@@ -58,9 +58,9 @@ namespace Excel
         {
             if (loadDrpDownDataModel.DisplayDefaultValue)
                 loadDrpDownDataModel.worksheet.Cells[loadDrpDownDataModel.ColumnName + "2:" + loadDrpDownDataModel.ColumnName + _ExcelFileSettings.MaxNumberOfRows].Value = loadDrpDownDataModel.DefaultValue;
-            var Supervisor = loadDrpDownDataModel.package.Workbook.Worksheets.Add(loadDrpDownDataModel.objectName);
-            Supervisor.Cells["A1"].LoadFromCollection(loadDrpDownDataModel.data, true);
-            Supervisor.Hidden = eWorkSheetHidden.Hidden;
+            var listSheet = loadDrpDownDataModel.package.Workbook.Worksheets.Add(loadDrpDownDataModel.objectName);
+            listSheet.Cells["A1"].LoadFromCollection(loadDrpDownDataModel.data, true);
+            listSheet.Hidden = eWorkSheetHidden.Hidden;
             var validationDropDown = loadDrpDownDataModel.worksheet.DataValidations.AddListValidation(loadDrpDownDataModel.ColumnName + "2:" + loadDrpDownDataModel.ColumnName + _ExcelFileSettings.MaxNumberOfRows);
             validationDropDown.ShowErrorMessage = true;
             validationDropDown.ErrorStyle = OfficeOpenXml.DataValidation.ExcelDataValidationWarningStyle.stop;

@@ -145,7 +145,7 @@ namespace Excel
             }
         }
 
-        private int GetNumberRowsHasData(ref ExcelWorksheet worksheet)
+        private int GetLastRowWithData(ref ExcelWorksheet worksheet)
         {
             return worksheet
                  .Cells[2, 1, worksheet.Dimension.Rows, Layout.ExcelErrorDetails.ToColumnNumber]
@@ -157,7 +157,7 @@ namespace Excel
 
         public void DownloadExcelDataErrors(ref ExcelWorksheet worksheet, ref ExcelPackage package)
         {          
-            int lastNonEmptyRow = GetNumberRowsHasData(ref worksheet);
+            int lastNonEmptyRow = GetLastRowWithData(ref worksheet);
             for (int i = 2; i <= lastNonEmptyRow; i++)
             {
                 if (worksheet.Cells[i, Layout.ExcelErrorDetails.CheckColumnNumber].Value != null && !string.IsNullOrEmpty(worksheet.Cells[i, Layout.ExcelErrorDetails.CheckColumnNumber].Value.ToString()))

@@ -49,7 +49,7 @@ namespace Excel
                 UploadResult result = ValidateUploadedFileStructure(file);
                 if (result == UploadResult.Success)
                 {
-                    var sheet = GetExcelPackage(file);
+                    var sheet = GetExcelWorksheet(file);
                      output = CheckDataBasicValidation(sheet);
                     if (output.Result == UploadResult.NeedToReview)
                     {
@@ -95,7 +95,7 @@ namespace Excel
             var extension = Path.GetExtension(file.FileName);
             return extension.ToLower() == ".xlsx" || extension.ToLower() == ".xlsm";
         }
-        private ExcelWorksheet GetExcelPackage(HttpPostedFile excelFile)
+        private ExcelWorksheet GetExcelWorksheet(HttpPostedFile excelFile)
         {
             Stream stream = new MemoryStream();
             excelFile.InputStream.CopyTo(stream);

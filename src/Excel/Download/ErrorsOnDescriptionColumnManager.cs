@@ -10,23 +10,23 @@ namespace Excel.Download
         //change column header of description column to show errors description
         private void StyleDescriptionColumnHeader(ExcelWorksheet excelWorksheet)
         {
-            var col1 = DescriptionColumn + 1;
+            var headerCell = DescriptionColumn + 1;
 
             excelWorksheet.Cells[DescriptionColumn + ":" + DescriptionColumn].Clear();
 
-            excelWorksheet.Cells[col1].Style.Font.Bold = true;
-            excelWorksheet.Cells[col1].Style.Fill.PatternType = ExcelFillStyle.Solid;
-            excelWorksheet.Cells[col1].Style.Fill.BackgroundColor.SetColor(Color.FromArgb(14, 136, 243));
-            excelWorksheet.Cells[col1].Style.Border.Top.Style = ExcelBorderStyle.Thin;
-            excelWorksheet.Cells[col1].Style.Border.Right.Style = ExcelBorderStyle.Thin;
-            excelWorksheet.Cells[col1].Style.Border.Bottom.Style = ExcelBorderStyle.Thin;
-            excelWorksheet.Cells[col1].Style.Border.Left.Style = ExcelBorderStyle.Thin;
-            excelWorksheet.Cells[col1].Style.Border.Top.Color.SetColor(Color.FromArgb(90, 154, 214));
-            excelWorksheet.Cells[col1].Style.Border.Right.Color.SetColor(Color.LightGray);
-            excelWorksheet.Cells[col1].Style.Border.Bottom.Color.SetColor(Color.FromArgb(90, 154, 214));
-            excelWorksheet.Cells[col1].Style.Border.Left.Color.SetColor(Color.LightGray);
-            excelWorksheet.Cells[col1].Style.Font.Color.SetColor(Color.White);
-            excelWorksheet.Cells[col1].Value = ("Errors Description / بيان الاخطاء");
+            excelWorksheet.Cells[headerCell].Style.Font.Bold = true;
+            excelWorksheet.Cells[headerCell].Style.Fill.PatternType = ExcelFillStyle.Solid;
+            excelWorksheet.Cells[headerCell].Style.Fill.BackgroundColor.SetColor(Color.FromArgb(14, 136, 243));
+            excelWorksheet.Cells[headerCell].Style.Border.Top.Style = ExcelBorderStyle.Thin;
+            excelWorksheet.Cells[headerCell].Style.Border.Right.Style = ExcelBorderStyle.Thin;
+            excelWorksheet.Cells[headerCell].Style.Border.Bottom.Style = ExcelBorderStyle.Thin;
+            excelWorksheet.Cells[headerCell].Style.Border.Left.Style = ExcelBorderStyle.Thin;
+            excelWorksheet.Cells[headerCell].Style.Border.Top.Color.SetColor(Color.FromArgb(90, 154, 214));
+            excelWorksheet.Cells[headerCell].Style.Border.Right.Color.SetColor(Color.LightGray);
+            excelWorksheet.Cells[headerCell].Style.Border.Bottom.Color.SetColor(Color.FromArgb(90, 154, 214));
+            excelWorksheet.Cells[headerCell].Style.Border.Left.Color.SetColor(Color.LightGray);
+            excelWorksheet.Cells[headerCell].Style.Font.Color.SetColor(Color.White);
+            excelWorksheet.Cells[headerCell].Value = ("Errors Description / بيان الاخطاء");
 
             excelWorksheet.Column(10).Width = 130;
         }

@@ -174,10 +174,10 @@ namespace Excel.Service
 
                 // Get header row
                 var headerRow = rows[0];
-                var headerDict = new List<string>();
+                var headers = new List<string>();
                 foreach (var cell in headerRow.Elements<Cell>())
                 {
-                    headerDict.Add(GetCellValue(doc, cell));
+                    headers.Add(GetCellValue(doc, cell));
                 }
 
                 // Build index map for mapping dictionary
@@ -185,7 +185,7 @@ namespace Excel.Service
                 foreach (var kv in mapping)
                 {
                     string displayHeader = kv.Value; // The name seen in Excel
-                    int index = headerDict.IndexOf(displayHeader);
+                    int index = headers.IndexOf(displayHeader);
                     if (index >= 0)
                         extractorIndexes[kv.Key] = index;
                 }
@@ -246,13 +246,13 @@ namespace Excel.Service
                 returnedValue.RowNumberAndColumnName.TotalDataCount = Math.Max(0, rows.Count - 2); // exclude two header rows
 
                 var headerRow = rows[1]; // header row (row 2)
-                var headerDict = new List<string>();
+                var headers = new List<string>();
                 int lastHeaderIndex = headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max();
                 for (int i = 0; i <= lastHeaderIndex; i++)
                 {
                     var cell = GetCellByColumnIndex(headerRow, i);
                     string cellValue = GetCellValue(doc, cell)?.Trim();
-                    headerDict.Add(cellValue);
+                    headers.Add(cellValue);
                 }
 
                 // Map mapped property names to column indexes
@@ -260,7 +260,7 @@ namespace Excel.Service
                 foreach (var kv in mapping)
                 {
                     string displayHeader = kv.Value; // name in Excel
-                    int index = headerDict.IndexOf(displayHeader);
+                    int index = headers.IndexOf(displayHeader);
                     if (index >= 0)
                         extractorIndexes[kv.Key] = index;
                 }
@@ -401,12 +401,12 @@ namespace Excel.Service
 
                 returnedValue.RowNumberAndColumnName.TotalDataCount = rows.Count - 1;
                 var headerRow = rows[0];
-                var headerDict = new List<string>();
+                var headers = new List<string>();
                 int lastHeaderIndex = headerRow.Elements<Cell>().Select(GetColumnIndexFromCell).DefaultIfEmpty(-1).Max();
                 for (int i = 0; i <= lastHeaderIndex; i++)
                 {
                     var cell = GetCellByColumnIndex(headerRow, i);
-                    headerDict.Add(GetCellValue(doc, cell).Trim());
+                    headers.Add(GetCellValue(doc, cell).Trim());
                 }
 
                 // Map mapped property names to column indexes
@@ -414,7 +414,7 @@ namespace Excel.Service
                 foreach (var kv in mapping)
                 {
                     string displayHeader = kv.Value; // name in Excel
-                    int index = headerDict.IndexOf(displayHeader);
+                    int index = headers.IndexOf(displayHeader);
                     if (index >= 0)
                         extractorIndexes[kv.Key] = index;
                 }
@@ -553,18 +553,18 @@ namespace Excel.Service
 
                 // Header Columns
                 var headerRow = allRows[1];
-                var headerDict = new List<string>();
+                var headers = new List<string>();
 
                 foreach (Cell cell in headerRow.Elements<Cell>())
                 {
-                    headerDict.Add(GetCellValue(doc, cell).Trim());
+                    headers.Add(GetCellValue(doc, cell).Trim());
                 }
 
                 //Indexing
                 var indexFromColumnName = new Dictionary<string, int>();
                 foreach (var kv in simpleDataProperties)
                 {
-                    int index = headerDict.IndexOf(kv.Value);
+                    int index = headers.IndexOf(kv.Value);
                     if (index >= 0)
                         indexFromColumnName[kv.Key] = index;
                 }
@@ -767,18 +767,18 @@ namespace Excel.Service
 
                 // Header Columns
                 var headerRow = allRows[0];
-                var headerDict = new List<string>();
+                var headers = new List<string>();
 
                 foreach (Cell cell in headerRow.Elements<Cell>())
                 {
-                    headerDict.Add(GetCellValue(doc, cell).Trim());
+                    headers.Add(GetCellValue(doc, cell).Trim());
                 }
 
                 //Indexing
                 var indexFromColumnName = new Dictionary<string, int>();
                 foreach (var kv in simpleDataProperties)
                 {
-                    int index = headerDict.IndexOf(kv.Value);
+                    int index = headers.IndexOf(kv.Value);
                     if (index >= 0)
                         indexFromColumnName[kv.Key] = index;
                 }
@@ -883,12 +883,12 @@ namespace Excel.Service
 
                 // --- Extract header row (second row, since first is description) ---
                 var headerRow = allRows[1];
-                var headerDict = new List<string>();
+                var headers = new List<string>();
                 int maxColumns = 0;
 
                 foreach (var cell in headerRow.Elements<Cell>())
                 {
-                    headerDict.Add(GetCellValue(document, cell).Trim());
+                    headers.Add(GetCellValue(document, cell).Trim());
                     maxColumns++;
                 }
 
@@ -896,7 +896,7 @@ namespace Excel.Service
                 var excelColumnIndexMap = new Dictionary<string, int>();
                 foreach (var mapping in mappingsProperty)
                 {
-                    int columnIndex = headerDict.IndexOf(mapping.Value); // mapping.Value = Excel header
+                    int columnIndex = headers.IndexOf(mapping.Value); // mapping.Value = Excel header
                     if (columnIndex >= 0)
                     {
                         excelColumnIndexMap[mapping.Key] = columnIndex; // mapping.Key = DTO property
@@ -964,12 +964,12 @@ namespace Excel.Service
 
                 // --- Extract header row (first row) ---
                 var headerRow = allRows[0];
-                var headerDict = new List<string>();
+                var headers = new List<string>();
                 int maxColumns = 0;
 
                 foreach (var cell in headerRow.Elements<Cell>())
                 {
-                    headerDict.Add(GetCellValue(document, cell).Trim());
+                    headers.Add(GetCellValue(document, cell).Trim());
                     maxColumns++;
                 }
 
@@ -977,7 +977,7 @@ namespace Excel.Service
                 var excelColumnIndexMap = new Dictionary<string, int>();
                 foreach (var mapping in mappingsProperty)
                 {
-                    int columnIndex = headerDict.IndexOf(mapping.Value); // mapping.Value = Excel header
+                    int columnIndex = headers.IndexOf(mapping.Value); // mapping.Value = Excel header
                     if (columnIndex >= 0)
                     {
                         excelColumnIndexMap[mapping.Key] = columnIndex; // mapping.Key = DTO property
