@@ -50,11 +50,9 @@ namespace Excel
   
             try
             {
-                Stream stream = new MemoryStream();
                 worksheet.Protection.IsProtected = IsProtected;
                 package.Save();
-                stream = package.Stream;
-                excelOutput.Stream = stream;
+                excelOutput.Stream = package.Stream;
                 excelOutput.FileName = FileName;
             }
             catch (Exception ex)
@@ -97,11 +95,10 @@ namespace Excel
 
             HttpResponseMessage result = new HttpResponseMessage(System.Net.HttpStatusCode.OK);
  
-            string fileName = excelOutput.FileName;
             string contentType = "application/vnd.ms-excel";
             result.Content = new StreamContent(excelOutput.Stream);
             result.Content.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment");
-            result.Content.Headers.ContentDisposition.FileName = fileName;
+            result.Content.Headers.ContentDisposition.FileName = excelOutput.FileName;
             result.Content.Headers.ContentType = new MediaTypeHeaderValue(contentType);
             result.Headers.Add("Access-Control-Expose-Headers", "Content-Disposition");
             return result;
@@ -139,11 +136,10 @@ namespace Excel
 
             HttpResponseMessage result = new HttpResponseMessage(System.Net.HttpStatusCode.OK);
 
-            string fileName = excelOutput.FileName;
             string contentType = "application/vnd.ms-excel";
             result.Content = new StreamContent(excelOutput.Stream);
             result.Content.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment");
-            result.Content.Headers.ContentDisposition.FileName = fileName;
+            result.Content.Headers.ContentDisposition.FileName = excelOutput.FileName;
             result.Content.Headers.ContentType = new MediaTypeHeaderValue(contentType);
             result.Headers.Add("Access-Control-Expose-Headers", "Content-Disposition");
             return result;

@@ -47,9 +47,8 @@ namespace Excel
             validationDropDown.Error = "Enter valid data";
             validationDropDown.ShowInputMessage = true;
             validationDropDown.AllowBlank = false;
-            string vlookup =
+            validationDropDown.Formula.ExcelFormula =
                    "=" + loadDrpDownDataModel.objectName + "!$" + loadDrpDownDataModel.ColumnName + "$2:$" + loadDrpDownDataModel.ColumnName + "$" + (loadDrpDownDataModel.data.Count + 1);
-            validationDropDown.Formula.ExcelFormula = vlookup;
         }
 
 
@@ -68,8 +67,7 @@ namespace Excel
             validationDropDown.Error = "Enter valid data";
             validationDropDown.ShowInputMessage = true;
             validationDropDown.AllowBlank = false;
-            string vlookup = "=" + loadDrpDownDataModel.objectName + "!$A$2:$A$" + (loadDrpDownDataModel.data.Count + 1);
-            validationDropDown.Formula.ExcelFormula = vlookup;
+            validationDropDown.Formula.ExcelFormula = "=" + loadDrpDownDataModel.objectName + "!$A$2:$A$" + (loadDrpDownDataModel.data.Count + 1);
         }
 
 
@@ -107,9 +105,8 @@ namespace Excel
             validationDropDown.Error = "Enter valid data";
             validationDropDown.ShowInputMessage = true;
             validationDropDown.AllowBlank = false;
-            string _ParentVlookup =
-                   "=" + loadDrpDownDataModel.ObjectName + "!$A$1:$A$" + (loadDrpDownDataModel.DataOfParent.Count);
-            validationDropDown.Formula.ExcelFormula = _ParentVlookup;
+            validationDropDown.Formula.ExcelFormula =
+                   "=" + loadDrpDownDataModel.ObjectName + "!$A$1:$A$" + loadDrpDownDataModel.DataOfParent.Count;
 
 
             validationDropDown =
@@ -139,8 +136,7 @@ namespace Excel
         public string GetValidManagerName(string originalManagerName)
         {
 
-            var validManagerName = originalManagerName.Replace(' ', '_');
-            return validManagerName;
+            return originalManagerName.Replace(' ', '_');
 
         }
         public int GetColumnIndexByName(string colName)
@@ -181,12 +177,11 @@ End Sub
             worksheet.Cells[RangeOfLockedHeaders].Style.Fill.BackgroundColor.SetColor(Color.FromArgb(90, 154, 214));
             worksheet.Cells[RangeOfLockedHeaders].Style.Font.Color.SetColor(Color.White);
             worksheet.Cells[RangeOfLockedHeaders].Style.Font.Bold = true;
-            int Eval = sheetStyleModel.HeaderRowNo + 1;
             if (MaxRows == null)
             {
                 MaxRows = _ExcelFileSettings.MaxNumberOfRows;
             }
-            for (int row = Eval; row <= MaxRows; row++)
+            for (int row = sheetStyleModel.HeaderRowNo + 1; row <= MaxRows; row++)
             {
                 string RowRange = sheetStyleModel.FromCell + row + ":" + sheetStyleModel.ToCell + row;
 
@@ -200,7 +195,6 @@ End Sub
                 worksheet.Cells[RowRange].Style.Border.Right.Color.SetColor(Color.LightGray);
                 worksheet.Cells[RowRange].Style.Border.Bottom.Color.SetColor(Color.FromArgb(90, 154, 214));
                 worksheet.Cells[RowRange].Style.Border.Left.Color.SetColor(Color.LightGray);
-                Eval++;
             }
 
             //set locked columns

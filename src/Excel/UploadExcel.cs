@@ -106,9 +106,7 @@ namespace Excel
 
         private bool IsEmptyExcel(ExcelWorksheet sheet)
         {
-            var isEmpty = false;
-            if (sheet.Dimension == null || sheet.Dimension.Rows < 2) isEmpty = true;
-            return isEmpty;
+            return sheet.Dimension == null || sheet.Dimension.Rows < 2;
         }
         private IEnumerable<int> GetFilledRows(ExcelWorksheet sheet)
         {

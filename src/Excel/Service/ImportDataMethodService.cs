@@ -884,12 +884,10 @@ namespace Excel.Service
                 // --- Extract header row (second row, since first is description) ---
                 var headerRow = allRows[1];
                 var headers = new List<string>();
-                int maxColumns = 0;
 
                 foreach (var cell in headerRow.Elements<Cell>())
                 {
                     headers.Add(GetCellValue(document, cell).Trim());
-                    maxColumns++;
                 }
 
                 // --- Map Excel headers to DTO properties ---
@@ -965,12 +963,10 @@ namespace Excel.Service
                 // --- Extract header row (first row) ---
                 var headerRow = allRows[0];
                 var headers = new List<string>();
-                int maxColumns = 0;
 
                 foreach (var cell in headerRow.Elements<Cell>())
                 {
                     headers.Add(GetCellValue(document, cell).Trim());
-                    maxColumns++;
                 }
 
                 // --- Map Excel headers to DTO properties ---
