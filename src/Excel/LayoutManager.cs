@@ -200,7 +200,7 @@ namespace Excel
 
         public void StyleRowWithErrorsBackground(int i, ExcelErrorDetails excelErrorDetails, ExcelWorksheet excelWorksheet)
         {
-            string rowCells = "A" + i.ToString() + ":" + (excelErrorDetails.ToColumnName) + i.ToString();
+            string rowCells = "A" + i.ToString() + ":" + excelErrorDetails.ToColumnName + i.ToString();
             excelWorksheet.Cells[rowCells].Style.Fill.PatternType = ExcelFillStyle.Solid;
             excelWorksheet.Cells[rowCells].Style.Fill.BackgroundColor.SetColor(Color.Yellow);
             excelWorksheet.Cells[rowCells].Style.Font.Color.SetColor(Color.Black);

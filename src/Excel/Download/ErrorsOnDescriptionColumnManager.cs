@@ -26,7 +26,7 @@ namespace Excel.Download
             excelWorksheet.Cells[headerCell].Style.Border.Bottom.Color.SetColor(Color.FromArgb(90, 154, 214));
             excelWorksheet.Cells[headerCell].Style.Border.Left.Color.SetColor(Color.LightGray);
             excelWorksheet.Cells[headerCell].Style.Font.Color.SetColor(Color.White);
-            excelWorksheet.Cells[headerCell].Value = ("Errors Description / بيان الاخطاء");
+            excelWorksheet.Cells[headerCell].Value = "Errors Description / بيان الاخطاء";
 
             excelWorksheet.Column(10).Width = 130;
         }
@@ -41,7 +41,7 @@ namespace Excel.Download
             excelWorksheet.Cells[range].Style.Fill.PatternType = ExcelFillStyle.Solid;
             excelWorksheet.Cells[range].Style.Fill.BackgroundColor.SetColor(Color.Yellow);
             excelWorksheet.Cells[range].Style.Font.Color.SetColor(Color.Black);
-            excelWorksheet.Cells[range].Style.Font.Bold = (true);
+            excelWorksheet.Cells[range].Style.Font.Bold = true;
             excelWorksheet.Cells[range].Style.Border.Top.Style = ExcelBorderStyle.Thin;
             excelWorksheet.Cells[range].Style.Border.Right.Style = ExcelBorderStyle.Thin;
             excelWorksheet.Cells[range].Style.Border.Bottom.Style = ExcelBorderStyle.Thin;

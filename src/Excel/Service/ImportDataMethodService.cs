@@ -1810,7 +1810,7 @@ namespace Excel.Service
                 // 2. Extract the header row + only rows with errors
                 var preservedRows = new List<Row> { headerRow };
                 preservedRows.AddRange(sheetData.Elements<Row>()
-                                               .Where(r => r.RowIndex != null && errorRowIndexes.Contains((uint)r.RowIndex)));
+                                               .Where(r => r.RowIndex != null && errorRowIndexes.Contains(r.RowIndex)));
 
                 // 3. Clear and re-append only preserved rows
                 sheetData.RemoveAllChildren<Row>();
@@ -1980,7 +1980,7 @@ namespace Excel.Service
             while (columnNumber > 0)
             {
                 int modulo = (columnNumber - 1) % 26;
-                columnLetter = ((char)(65 + modulo)) + columnLetter;
+                columnLetter = (char)('A' + modulo) + columnLetter;
                 columnNumber = (columnNumber - modulo) / 26;
             }
 
