@@ -1462,12 +1462,12 @@ namespace Excel.Service
         private static Stylesheet CreateStylesheet()
         {
             return new Stylesheet(
-                // 0 - Default font (normal)
+                // Default font (normal)
                 new Fonts(
                     new Font()
                 ),
 
-                // 1 - Fills: two defaults + yellow, green, red and qualifier
+                // Fills: two defaults + yellow, green, red and qualifier
                 new Fills(
                     new Fill(new PatternFill() { PatternType = PatternValues.None }), // Index 0 - Default
                     new Fill(new PatternFill() { PatternType = PatternValues.Gray125 }), // Index 1 - Default
@@ -1477,12 +1477,12 @@ namespace Excel.Service
                     CreateFill("44546a")       // Index 5 - Qualifier
                 ),
 
-                // 2 - Borders (default)
+                // Borders (default)
                 new Borders(
                     new Border()                 // Default border
                 ),
 
-                // 3 - Cell formats
+                // Cell formats
                 new CellFormats(
                     new CellFormat() { FillId = 0, ApplyFill = true },  // Index 0 - Default
                     new CellFormat() { FillId = 2, ApplyFill = true },  // Index 1 - Yellow
@@ -1801,18 +1801,16 @@ namespace Excel.Service
 
                 string errorColumnLetter = ConvertToColumnLetter(errorColIndex);
 
-                // --- Efficient row handling ---
-
-                // 1. Get row indexes that need errors
+                // Get row indexes that need errors
                 var errorRowIndexes = new HashSet<uint>();
                 foreach (int rowIndex in errors.Keys) errorRowIndexes.Add((uint)rowIndex);
 
-                // 2. Extract the header row + only rows with errors
+                // Extract the header row + only rows with errors
                 var preservedRows = new List<Row> { headerRow };
                 preservedRows.AddRange(sheetData.Elements<Row>()
                                                .Where(r => r.RowIndex != null && errorRowIndexes.Contains(r.RowIndex)));
 
-                // 3. Clear and re-append only preserved rows
+                // Clear and re-append only preserved rows
                 sheetData.RemoveAllChildren<Row>();
                 foreach (var row in preservedRows.OrderBy(r => r.RowIndex))
                     sheetData.Append(row);
