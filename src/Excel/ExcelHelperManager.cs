@@ -83,7 +83,7 @@ namespace Excel
             for (int cols = 0; cols < loadDrpDownDataModel.DataOfParent.Count; cols++)
             {
 
-                dependenceList.Cells[row++, 1].Value = GetValidManagerName(loadDrpDownDataModel.DataOfParent[cols].Name);
+                dependenceList.Cells[row++, 1].Value = GetValidRangeName(loadDrpDownDataModel.DataOfParent[cols].Name);
             }
             int rows = 2;
             for (int cols = 0; cols < loadDrpDownDataModel.DataOfChilds.Count; cols++)
@@ -127,16 +127,16 @@ namespace Excel
                     defind_area += ":" + ExcelCellAddress.GetColumnLetter(cols + 2) + (2 + loadDrpDownDataModel.DataOfChilds[cols].Count - 1);
                 }
 
-                var pName = GetValidManagerName(loadDrpDownDataModel.DataOfParent[cols].Name);
+                var pName = GetValidRangeName(loadDrpDownDataModel.DataOfParent[cols].Name);
                 loadDrpDownDataModel.Package.Workbook.Names.Add(pName, dependenceList.Cells[defind_area]);
             }
 
         }
 
-        public string GetValidManagerName(string originalManagerName)
+        public string GetValidRangeName(string originalName)
         {
 
-            return originalManagerName.Replace(' ', '_');
+            return originalName.Replace(' ', '_');
 
         }
         public int GetColumnIndexByName(string colName)

@@ -14,7 +14,7 @@ namespace Excel
         void LoadDataInPosition(LoadDrpDownDataModel loadDrpDownDataModel);
         void LoadDropDown(LoadDrpDownDataModel loadDrpDownDataModel);
         void LoadTwoDependentDropDown(LoadTwoDependentDrpDownDataModel loadDrpDownDataModel);
-        string GetValidManagerName(string originalManagerName);
+        string GetValidRangeName(string originalName);
         int GetColumnIndexByName(string colName);
         void ClearChildColumnWhenParentColumnChanged(ExcelPackage package, List<string> childsCols);
         void LoadSheetStyle(ExcelWorksheet worksheet, SheetStyleModel sheetStyleModel, int? MaxRows = null);
